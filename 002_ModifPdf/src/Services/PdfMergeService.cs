@@ -44,7 +44,9 @@ namespace ModifPdf.Services
                     }
                 }
 
-                // Unlike the other services, the target folder is not created here.
+                string outputDirectory = Path.GetDirectoryName(outputPath);
+                if (!string.IsNullOrEmpty(outputDirectory))
+                    Directory.CreateDirectory(outputDirectory);
                 outputDocument.Save(outputPath);
             }
         }
