@@ -229,6 +229,15 @@ namespace ModifPdf.UI.Wpf
             win.ShowDialog();
         }
 
+        private void MergeListButton_Click(object sender, RoutedEventArgs e)
+        {
+            var win = new MergeWindow
+            {
+                Owner = this
+            };
+            win.ShowDialog();
+        }
+
         #endregion
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using Microsoft.Win32;
 
@@ -70,8 +71,17 @@ namespace ModifPdf.UI.Wpf
 
             if (dlg.ShowDialog() == true)
             {
-                MessageBox.Show("Fusion non encore implémentée (prochaine étape).",
-                    "Info", MessageBoxButton.OK, MessageBoxImage.Information);
+                try
+                {
+                    Services.PdfMergeService.MergePdfFiles(_pdfFiles, dlg.FileName);
+                    MessageBox.Show("Fusion terminée.", "Succès",
+                        MessageBoxButton.OK, MessageBoxImage.Information);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Erreur lors de la fusion : " + ex.Message,
+                        "Erreur", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
         }
     }
