@@ -11,6 +11,11 @@ namespace ModifPdf.UI.Wpf
 {
     public partial class MainWindow : Window
     {
+        /// <summary>
+        /// Handler of the file asked for before WebView2 is ready; null when none is pending.
+        /// </summary>
+        private EventHandler<CoreWebView2InitializationCompletedEventArgs> _pendingDisplay;
+
         public MainWindow()
         {
             InitializeComponent();
@@ -111,10 +116,16 @@ namespace ModifPdf.UI.Wpf
                 }
                 else
                 {
-                    // Each early call adds another handler that is never removed, so every
-                    // deferred file is navigated to once initialization completes.
-                    PdfViewer.CoreWebView2InitializationCompleted += (s, e) =>
+                    // Only the last deferred file is navigated to: each early call replaces the
+                    // pending handler, which removes itself once initialization completes.
+                    if (_pendingDisplay != null)
+                        PdfViewer.CoreWebView2InitializationCompleted -= _pendingDisplay;
+
+                    _pendingDisplay = (s, e) =>
                     {
+                        PdfViewer.CoreWebView2InitializationCompleted -= _pendingDisplay;
+                        _pendingDisplay = null;
+
                         if (e.IsSuccess)
                         {
                             PdfViewer.CoreWebView2.Navigate(uri.AbsoluteUri);
@@ -125,6 +136,7 @@ namespace ModifPdf.UI.Wpf
                             TxtViewerStatus.Text = "Erreur de chargement PDF.";
                         }
                     };
+                    PdfViewer.CoreWebView2InitializationCompleted += _pendingDisplay;
                 }
             }
             catch (Exception ex)
