@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Win32;
 
@@ -9,7 +10,7 @@ namespace ModifPdf.UI.Wpf
         /// <summary>
         /// Duplicate paths are allowed; removal goes by value.
         /// </summary>
-        private readonly System.Collections.Generic.List<string> _pdfFiles = new();
+        private readonly List<string> _pdfFiles = new();
 
         public MergeWindow()
         {
@@ -40,7 +41,7 @@ namespace ModifPdf.UI.Wpf
         /// </summary>
         private void RemoveSelectedButton_Click(object sender, RoutedEventArgs e)
         {
-            var selected = new System.Collections.Generic.List<string>();
+            var selected = new List<string>();
             foreach (var item in PdfListBox.SelectedItems)
                 selected.Add(item.ToString());
 
